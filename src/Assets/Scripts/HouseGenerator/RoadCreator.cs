@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class RoadCreator : MonoBehaviour
+{
+	
+	public void UnwrapMesh(Mesh inMesh) {
+	}
+	
+}
