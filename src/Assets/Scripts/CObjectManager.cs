@@ -165,7 +165,7 @@ public class CObjectManager : MonoBehaviour
                     val1 = true;
                 
                 bool enabledVal = gridTimes[i] >= 0;
-                bool enabledVal2 = val1;
+                bool enabledVal2 = true;
                 if (!val1)
                 {
                     gridTimes[i] -= Time.fixedDeltaTime;

@@ -5,6 +5,9 @@ public class HouseCreator : MonoBehaviour
 {
 	
 	public void UnwrapMesh(Mesh inMesh) {
+#if UNITY_EDITOR
+		UnityEditor.Unwrapping.GenerateSecondaryUVSet(inMesh);
+#endif
 	}
 	
 }

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CamEffects : MonoBehaviour
+{
+    public static Camera currentCamera;
+
+    void Start()
+    {
+        currentCamera = GetComponent<Camera>();
+    }
+}
