@@ -21,7 +21,6 @@ public class MissionManager : MonoBehaviour
 
     public static void playClip(MissionSounds inSound)
     {
-        if (self)
-            self.sounds[(int)inSound].Play();
+        self.sounds[(int)inSound].Play();
     }
 }
