@@ -97,10 +97,11 @@ public static class Host
         go.AddComponent<AIHandler>().waypoints = path.Select(p => Create(name + " waypoint", p).transform).ToArray();
         go.AddComponent<CarScaler>().scale = new Vector3(1.2f, 1.2f, 1.2f);
         CarControl control = go.AddComponent<CarControl>();
-        control.WheelFL = Create(name + " wheel", position + new Vector3(-0.8f, 0f, 1.3f), heading, go.transform).transform;
-        control.WheelFR = Create(name + " wheel", position + new Vector3(0.8f, 0f, 1.3f), heading, go.transform).transform;
-        control.WheelRL = Create(name + " wheel", position + new Vector3(-0.8f, 0f, -1.3f), heading, go.transform).transform;
-        control.WheelRR = Create(name + " wheel", position + new Vector3(0.8f, 0f, -1.3f), heading, go.transform).transform;
+        Transform Wheel(float x, float z) => Create(name + " wheel", position + new Vector3(x, 0f, z), heading, go.transform).transform;
+        control.WheelFL = Wheel(-0.8f, 1.3f);
+        control.WheelFR = Wheel(0.8f, 1.3f);
+        control.WheelRL = Wheel(-0.8f, -1.3f);
+        control.WheelRR = Wheel(0.8f, -1.3f);
 
         CVehicle car = go.AddComponent<CVehicle>();
         car.isZombie = true;

@@ -76,8 +76,12 @@ for (int step = 0; step < 900; step++)
 
 Console.WriteLine($"{Time.time:F2}s: the boost has run out, the bike rides at {bike.body.velocity.magnitude:F1} m/s");
 Console.WriteLine($"grid ({CObjectManager.numActiveGrids} cells live):\n{CObjectManager.getDebugString}");
-foreach (CVehicle car in cars)
-    Console.WriteLine($"before ResetTraffic: {car.name} at {car.transform.position} in cell {car.myGridValue}, driver at waypoint {car.GetComponent<AIHandler>().currentWaypoint}");
+PrintCars("before");
 CObjectManager.ResetTraffic();
-foreach (CVehicle car in cars)
-    Console.WriteLine($"after ResetTraffic: {car.name} at {car.transform.position} in cell {car.myGridValue}, driver at waypoint {car.GetComponent<AIHandler>().currentWaypoint}");
+PrintCars("after");
+
+void PrintCars(string when)
+{
+    foreach (CVehicle car in cars)
+        Console.WriteLine($"{when} ResetTraffic: {car.name} at {car.transform.position} in cell {car.myGridValue}, driver at waypoint {car.GetComponent<AIHandler>().currentWaypoint}");
+}
