@@ -54,6 +54,8 @@ public class PortalTests : SceneTest
     {
         CPortal target = BuildScene();
         Assert.Equal(Vector3.zero, target.transform.localScale);
+        start.gameObject.SendMessage("OnTriggerEnter", new GameObject("Car").AddComponent<Collider>());
+        Assert.NotEqual(target.transform.position, bike.transform.position);
         RideIn();
         Assert.Equal(target.boostTime, bike.boostTime);
 

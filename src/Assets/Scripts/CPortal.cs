@@ -40,7 +40,7 @@ public class CPortal : CObject {
     }
     
     void OnTriggerEnter(Collider obj) {
-        if (isStart && state == CollectableState.state_ready) {
+        if (isStart && state == CollectableState.state_ready && Motorcycle_Controller.getMCFromParent(obj.transform) == Motorcycle_Controller.self) {
             state = CollectableState.state_regenerating;
 
             resetTime = Time.time + 1f;
