@@ -49,8 +49,7 @@ public class CObjectManager : MonoBehaviour
             string valString = string.Empty;
             for (int i = 0; i < gridTimes.Count; i++)
             {
-                bool val = gridTimes[i] >= 0;
-                if (val)
+                if (gridTimes[i] >= 0)
                     valString += gridTimes[i].ToString()[0];
                 else
                     valString += ". ";
@@ -116,7 +115,7 @@ public class CObjectManager : MonoBehaviour
                     continue;
                 }
 
-                bool retVal = gridObjects[inGrid][i].showMesh(inVal);
+                gridObjects[inGrid][i].showMesh(inVal);
             }
         }
         gridInitialised[inGrid] = true;
@@ -143,36 +142,36 @@ public class CObjectManager : MonoBehaviour
             float xAngle = CamSmoothFollow.fixAngle(cCamera.transform.localEulerAngles.y);
             Vector3 pos = cCamera.transform.position;
             Vector3 forward = cCamera.transform.forward;
-            float val = 64.0f;
+            float lookDistance = 64.0f;
             carGrid = GridCulling.getGridForPosition(CObject.lastPlayerX, CObject.lastPlayerZ);
-            cameraGrid = GridCulling.getGridForPosition(pos + forward * -val);
-            int infrontGrid = GridCulling.getGridForPosition(pos + (forward * val) * 2.0f);
+            cameraGrid = GridCulling.getGridForPosition(pos + forward * -lookDistance);
+            int infrontGrid = GridCulling.getGridForPosition(pos + (forward * lookDistance) * 2.0f);
             for (int i = 0 ; i < gridTimes.Count ; i++)
             {
-                bool val1 = Mathf.Abs(i - carGrid) < 2;
-                if (!val1)
-                    val1 = (i == infrontGrid);
+                bool shouldShow = Mathf.Abs(i - carGrid) < 2;
+                if (!shouldShow)
+                    shouldShow = (i == infrontGrid);
                 
-                if (!val1)
-                    val1 = Mathf.Abs((i - xSize) - carGrid) < 2;
+                if (!shouldShow)
+                    shouldShow = Mathf.Abs((i - xSize) - carGrid) < 2;
                 
-                if (!val1)
-                    val1 = Mathf.Abs((i + xSize) - carGrid) < 2;
+                if (!shouldShow)
+                    shouldShow = Mathf.Abs((i + xSize) - carGrid) < 2;
                 
-                if (val1 && (i == cameraGrid))
-                    val1 = false;
+                if (shouldShow && (i == cameraGrid))
+                    shouldShow = false;
                 if (i == carGrid)
-                    val1 = true;
+                    shouldShow = true;
                 
-                bool enabledVal = gridTimes[i] >= 0;
-                bool enabledVal2 = true;
-                if (!val1)
+                bool wasEnabled = gridTimes[i] >= 0;
+                bool nowEnabled = true;
+                if (!shouldShow)
                 {
                     gridTimes[i] -= Time.fixedDeltaTime;
                     if (gridTimes[i] < 0.0f)
                     {
                         gridTimes[i] = -1.0f;
-                        enabledVal2 = false;
+                        nowEnabled = false;
                     }
                 }
                 else
@@ -181,10 +180,10 @@ public class CObjectManager : MonoBehaviour
                 if (debugEverything)
                 {
                     gridTimes[i] = 8.0f;
-                    enabledVal2 = true;
+                    nowEnabled = true;
                 }
                 
-                enableGrid(i, enabledVal2, enabledVal2, (enabledVal2 != enabledVal) || refreshVisibleGrids);
+                enableGrid(i, nowEnabled, nowEnabled, (nowEnabled != wasEnabled) || refreshVisibleGrids);
             }
         }
 
@@ -205,8 +204,8 @@ public class CObjectManager : MonoBehaviour
         if (gridObjects[inObject.myGridValue] != null)
             gridObjects[inObject.myGridValue].Remove(inObject);
         
-        if ((zombieObjects[inObject.myGridValue]).Contains(inObject))
-            (zombieObjects[inObject.myGridValue]).Remove(inObject);
+        if (zombieObjects[inObject.myGridValue].Contains(inObject))
+            zombieObjects[inObject.myGridValue].Remove(inObject);
 
         if (newGrid == -1)
         {
@@ -215,7 +214,6 @@ public class CObjectManager : MonoBehaviour
         }
         else
         {
-            int oldGrid = inObject.myGridValue;
             inObject.myGridValue = newGrid;
             refreshVisibleGrids = true;
 
