@@ -139,7 +139,6 @@ public class CObjectManager : MonoBehaviour
         Camera cCamera = CamEffects.currentCamera;
         if (cCamera)
         {
-            float xAngle = CamSmoothFollow.fixAngle(cCamera.transform.localEulerAngles.y);
             Vector3 pos = cCamera.transform.position;
             Vector3 forward = cCamera.transform.forward;
             float lookDistance = 64.0f;
