@@ -106,13 +106,9 @@ public class CVehicle : CObject {
 		if (_thisTransform == null)
 			return true;
 
-		bool isMeshDebug = false;
-		if (_thisTransform.position.y < -40f)
-			isMeshDebug = true;
+		float sqrDistance = (new Vector2(CObject.lastPlayerX - _thisTransform.position.x, CObject.lastPlayerZ - _thisTransform.position.z)).sqrMagnitude;
 
-		float magnitude = (new Vector2(CObject.lastPlayerX - _thisTransform.position.x, CObject.lastPlayerZ - _thisTransform.position.z)).sqrMagnitude;
-
-		if (!gotState && magnitude < thresh_close) {
+		if (!gotState && sqrDistance < thresh_close) {
 			if (currentlyEnabled) {
 				subStateVisible = true;
 				returnVal = true;
@@ -124,7 +120,7 @@ public class CVehicle : CObject {
                 }
         }
         
-		if (!gotState && magnitude > thresh_far && !CObjectManager.debugEverything)
+		if (!gotState && sqrDistance > thresh_far && !CObjectManager.debugEverything)
         {
 			subStateVisible = false;
 			returnVal = false;
@@ -140,7 +136,7 @@ public class CVehicle : CObject {
 			}
 		}
 
-		if (!gotState && magnitude < thresh_mid)
+		if (!gotState && sqrDistance < thresh_mid)
         {
 			if (currentlyEnabled) {
 				subStateVisible = true;
@@ -163,8 +159,8 @@ public class CVehicle : CObject {
             
 			if (!currentlyEnabled)
             {
-				if (base.transform.up.y < -0.1f) {
-					base.transform.up *= -1f;
+				if (transform.up.y < -0.1f) {
+					transform.up *= -1f;
 					_body.angularVelocity = Vector3.zero;
                 }
             }
