@@ -94,7 +94,7 @@ public class CStartPlayer : CObject {
         float z = CObject.lastPlayerZ - _thisTransform.position.z;
 
         float angle = Mathf.Atan2(x, z);
-        angle *= (180f / Mathf.PI);
+        angle *= Mathf.Rad2Deg;
         
         angle = fixAngle(angle);
         float targetAngle = angle - fixAngle(_thisTransform.localEulerAngles.y);
