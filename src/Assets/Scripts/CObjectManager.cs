@@ -17,8 +17,6 @@ public class CObjectManager : MonoBehaviour
     private static bool canTick = false;
     private static bool refreshVisibleGrids = false;
     
-    private static int tickyTick = 0;
-    
     public static bool debugEverything = false;
     
     private static bool createdGrids = false;

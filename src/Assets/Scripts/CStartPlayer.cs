@@ -35,7 +35,6 @@ public class CStartPlayer : CObject {
     float timeSinceSound;
     bool lastInSweetSpot;
     int lastState = -1;
-    int iaztick;
     
     public override void stateChanged(bool currVal)
     {

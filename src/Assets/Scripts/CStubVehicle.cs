@@ -232,7 +232,6 @@ public class CVehicle : CObject {
     
     bool doHandleStateChange = false;
     bool updateFromSwitch = false;
-    bool LCA = false;
     
     public override void Tick () {
         base.Tick();
